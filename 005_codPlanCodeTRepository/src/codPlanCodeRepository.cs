@@ -2,11 +2,11 @@ using System;
 using Core.Repository;
 using MyLibrary;
 using codPlanCodeT.Domain;
-using codPlanCodeT.Interface;
+using codPlanCodeT.Interface.Repository;
 
 namespace codPlanCodeT.Repository
 {
-    public class codPlanCodeRepository : GenericADORepository<codPlanCode>, IDisposable
+    public class codPlanCodeRepository : GenericADORepository<codPlanCode>, IcodPlanCodeRepository, IDisposable
     {
 
         /// <summary>

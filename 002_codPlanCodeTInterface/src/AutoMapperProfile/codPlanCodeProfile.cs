@@ -13,12 +13,12 @@ namespace codPlanCodeT.Interface.AutoMapperProfile
     /// </summary>
     public class codPlanCodeProfile : Profile
     {
-        protected override void Configure()
+        public codPlanCodeProfile()
         {
-            // Maps both directions so records convert to DTOs and back; Configure registers them
-            // on the static Mapper when the profile is added.
-            Mapper.CreateMap<codPlanCode, codPlanCodeDTO>();
-            Mapper.CreateMap<codPlanCodeDTO, codPlanCode>();
+            // Maps both directions so records convert to DTOs and back; they reach the static Mapper
+            // when Mapper.Initialize adds the profile.
+            CreateMap<codPlanCode, codPlanCodeDTO>();
+            CreateMap<codPlanCodeDTO, codPlanCode>();
         }
     }
 }

@@ -1,6 +1,5 @@
 #region Using Directives
 
-using WorkflowForums.Core.Interfaces.Services;
 using codPlanCodeT.Domain;
 using codPlanCodeT.Domain.DTOs;
 

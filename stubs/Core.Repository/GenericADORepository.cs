@@ -117,13 +117,13 @@ namespace Core.Repository
             using (DbCommand command = CreateCommand(connection, pSQL, pDataModel))
             using (DbDataReader reader = command.ExecuteReader())
             {
+                PropertyInfo[] columns = Enumerable.Range(0, reader.FieldCount).Select(i => typeof(T).GetProperty(reader.GetName(i))).ToArray();
                 while (reader.Read())
                 {
                     T item = new T();
-                    for (int i = 0; i < reader.FieldCount; i++)
+                    for (int i = 0; i < columns.Length; i++)
                     {
-                        PropertyInfo property = typeof(T).GetProperty(reader.GetName(i));
-                        property?.SetValue(item, reader.IsDBNull(i) ? null : reader.GetValue(i));
+                        columns[i]?.SetValue(item, reader.IsDBNull(i) ? null : reader.GetValue(i));
                     }
                     result.Add(item);
                 }

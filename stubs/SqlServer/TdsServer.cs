@@ -169,9 +169,9 @@ namespace SqlServer
                         Send(stream, response.ToArray());
                     }
                 }
-                catch (IOException)
+                catch (Exception)
                 {
-                    //// The client closed the connection.
+                    //// The client closed the connection, or sent what this stand-in cannot answer: the session ends.
                 }
             }
         }

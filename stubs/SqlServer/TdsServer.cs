@@ -162,8 +162,7 @@ namespace SqlServer
                                 WriteDone(w, 0xFD, DoneAttention, 0, 0);
                                 break;
                             default:
-                                WriteError(w, 50000, "TDS message type 0x" + type.ToString("X2") + " is not supported by this stand-in.");
-                                WriteDone(w, 0xFD, DoneError, 0, 0);
+                                WriteError(w, 0xFD, 50000, "TDS message type 0x" + type.ToString("X2") + " is not supported by this stand-in.");
                                 break;
                         }
                         Send(stream, response.ToArray());
@@ -233,8 +232,7 @@ namespace SqlServer
                     transactionId = 0;
                     break;
                 default:
-                    WriteError(w, 50000, "Transaction manager request " + requestType + " is not supported by this stand-in.");
-                    WriteDone(w, 0xFD, DoneError, 0, 0);
+                    WriteError(w, 0xFD, 50000, "Transaction manager request " + requestType + " is not supported by this stand-in.");
                     return transactionId;
             }
             WriteDone(w, 0xFD, 0, 0, 0);
@@ -266,8 +264,7 @@ namespace SqlServer
             }
             catch (NotSupportedException e)
             {
-                WriteError(w, 50000, e.Message);
-                WriteDone(w, 0xFE, DoneError, 0, 0);
+                WriteError(w, 0xFE, 50000, e.Message);
                 return;
             }
             Execute(w, pDatabase, (string)parameters[0].Value, parameters.Skip(2).ToDictionary(p => p.Key, p => p.Value), true);
@@ -357,8 +354,7 @@ namespace SqlServer
             }
             catch (Exception e)
             {
-                WriteError(w, e is SqliteException ? ((SqliteException)e).SqliteErrorCode : 50000, e.Message);
-                WriteDone(w, (byte)(pRpc ? 0xFE : 0xFD), DoneError, 0, 0);
+                WriteError(w, (byte)(pRpc ? 0xFE : 0xFD), e is SqliteException ? ((SqliteException)e).SqliteErrorCode : 50000, e.Message);
             }
         }
 
@@ -464,7 +460,10 @@ namespace SqlServer
             });
         }
 
-        private static void WriteError(BinaryWriter w, int pNumber, string pMessage)
+        /// <summary>
+        /// ERROR with the message, then the final DONE (pDoneToken) marked as an error.
+        /// </summary>
+        private static void WriteError(BinaryWriter w, byte pDoneToken, int pNumber, string pMessage)
         {
             WriteToken(w, 0xAA, t =>
             {
@@ -477,6 +476,7 @@ namespace SqlServer
                 WriteBVarChar(t, "");
                 t.Write(1);
             });
+            WriteDone(w, pDoneToken, DoneError, 0, 0);
         }
 
         private static void WriteDone(BinaryWriter w, byte pToken, ushort pStatus, ushort pCurCmd, long pRowCount)

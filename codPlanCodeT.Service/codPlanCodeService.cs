@@ -34,7 +34,6 @@ namespace codPlanCodeT.Service
         {
             using (TransactionScope scope = new TransactionScope())
             {
-                Transaction transaction = System.Transactions.Transaction.Current;
                 int totalCount = 0;
 
                 try

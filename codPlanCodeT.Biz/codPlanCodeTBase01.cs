@@ -12,13 +12,8 @@ namespace codPlanCodeT.Biz
         public int getSystemNo(int tmpDefault_Year, string tmpConnectionTxt)
         {
 
-            codPlanCodeT.DAT.codPlanCodeT01 DAT_codPlanCodeT01;
-
-
             // A new data-access instance is created on every call; none is cached or shared.
-            DAT_codPlanCodeT01 = new codPlanCodeT.DAT.codPlanCodeT01();
-
-            return DAT_codPlanCodeT01.getSystemNo(tmpDefault_Year, tmpConnectionTxt);
+            return new codPlanCodeT.DAT.codPlanCodeT01().getSystemNo(tmpDefault_Year, tmpConnectionTxt);
 
 
         }
